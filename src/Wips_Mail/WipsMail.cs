@@ -39,7 +39,7 @@ namespace WipsMail
                 SmtpClient smtpClient = new SmtpClient();
                 smtpClient.UseDefaultCredentials = false;
                 smtpClient.Credentials =
-                    new NetworkCredential(credentialUser, credentialPassword) as ICredentialsByHost;
+                    new NetworkCredential(credentialUser, credentialPassword);
                 smtpClient.Host = host;
                 smtpClient.Port = port;
                 smtpClient.EnableSsl = (ssl != 0);
